@@ -26,6 +26,15 @@ public class DortanorSound : DortanorInstanceMono<DortanorSound>
         Clear();
     }
 
+    //每一帧刷新全部分组的播放状态
+    private void Update()
+    {
+        foreach (KeyValuePair<string, DortanorSoundGroup> kp in groupDic)
+        {
+            kp.Value.Update();
+        }
+    }
+
     private void Clear()
     {
         foreach (KeyValuePair<string, DortanorSoundGroup> kp in groupDic)
