@@ -104,11 +104,10 @@ namespace UnityEngine
 		{
 			foreach (Component component in components.ToArray())
 			{
-				MethodInfo method = component.GetType().GetMethod(methodName,
-					BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-				if (component is MonoBehaviour && method != null)
+				if (component is MonoBehaviour)
 				{
-					method.Invoke(component, null);
+					component.GetType().GetMethod(methodName,
+						BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(component, null);
 				}
 			}
 		}
