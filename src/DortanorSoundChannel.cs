@@ -178,6 +178,8 @@ public class DortanorSoundChannel
 		{
 			return;
 		}
+		// A paused source is started again, or the next update would find it silent and stop it.
+		Resume();
 		// Fades start from the full effective volume, dropping any partial fade-in level.
 		audio.volume = _volume * (playingSoundProp.volume / 100.0f);
 		fadeDuration = time;
@@ -205,6 +207,8 @@ public class DortanorSoundChannel
 		{
 			return;
 		}
+		// A paused source is started again, or the next update would find it silent and stop it.
+		Resume();
 		// Volume rises from zero on the following updates; a zero duration jumps straight to full
 		// volume on the next update.
 		audio.volume = 0;//開始時為0的音量，漸入效果
@@ -336,10 +340,16 @@ public class DortanorSoundChannel
 	//处理 声音音量淡出效果，当淡出效果播放结束后进行停止
 	private void UpdateFadingOut ()
 	{
+		// Copied first because Stop nulls the field when the clip ends before the fade does.
+		Action fadeCompleteCallback = this.fadeCompleteCallback;
 		// Fade math reads playingSoundProp, so it must run after the playing step has confirmed
 		// the channel is still active.
 		if(UpdatePlaying())
 		{
+			if(fadeCompleteCallback!=null)
+			{
+				fadeCompleteCallback();
+			}
 			return;
 		}
 		//声音的播放长度
@@ -354,7 +364,7 @@ public class DortanorSoundChannel
 		{
 			audio.volume=0;
 			// Copied and cleared before Stop because Stop nulls the field.
-			Action fadeCompleteCallback = this.fadeCompleteCallback;
+			fadeCompleteCallback = this.fadeCompleteCallback;
 			this.fadeCompleteCallback=null;
 			Stop ();//停止
 			if(fadeCompleteCallback!=null)

@@ -217,5 +217,10 @@ public class DortanorSoundTests : IDisposable
         channel.Resume();
         Assert.True(RunUntil(() => fadedOut));
         Assert.True(channel.Available);
+
+        //声音比淡出先结束，回调仍要调用
+        fadedOut = false;
+        sound.Play("SOUND", "hit").FadeOut(1f, () => fadedOut = true);
+        Assert.True(RunUntil(() => fadedOut));
     }
 }
