@@ -363,8 +363,7 @@ public class DortanorSoundChannel
 		}else
 		{
 			audio.volume=0;
-			// Copied and cleared before Stop because Stop nulls the field.
-			fadeCompleteCallback = this.fadeCompleteCallback;
+			// Cleared before Stop, which nulls the field; the copy taken above is called after it.
 			this.fadeCompleteCallback=null;
 			Stop ();//停止
 			if(fadeCompleteCallback!=null)
