@@ -244,40 +244,40 @@ public class DortanorSound : DortanorInstanceMono<DortanorSound>
 
     #region play
     //在指定的分组下面播放指定的声音
-    public DortanorSoundChannel Play(string groundName, string sndName)
+    public DortanorSoundChannel Play(string groupName, string sndName)
     {
-        return GetGroup(groundName).Play(GetSoundProp(sndName));
+        return GetGroup(groupName).Play(GetSoundProp(sndName));
     }
 
-    public DortanorSoundChannel Play(string groundName, string sndName, Vector3 position)
+    public DortanorSoundChannel Play(string groupName, string sndName, Vector3 position)
     {
-        return GetGroup(groundName).Play(GetSoundProp(sndName), position);
+        return GetGroup(groupName).Play(GetSoundProp(sndName), position);
     }
 
-    public DortanorSoundChannel Play(string groundName, string sndName, Transform transformToFollow)
+    public DortanorSoundChannel Play(string groupName, string sndName, Transform transformToFollow)
     {
-        return GetGroup(groundName).Play(GetSoundProp(sndName), transformToFollow);
+        return GetGroup(groupName).Play(GetSoundProp(sndName), transformToFollow);
     }
 
     //播放多个音乐中的一个
-    public DortanorSoundChannel PlayRandom(string groundName, string[] sndName)
+    public DortanorSoundChannel PlayRandom(string groupName, string[] sndName)
     {
         // Random.Range with int bounds excludes the max, so any index from 0 to Length-1 can be
         // picked; an empty array throws.
         string randomSndName = sndName[UnityEngine.Random.Range(0, sndName.Length)];
-        return Play(groundName, randomSndName);
+        return Play(groupName, randomSndName);
     }
 
-    public DortanorSoundChannel PlayRandom(string groundName, string[] sndName, Vector3 position)
+    public DortanorSoundChannel PlayRandom(string groupName, string[] sndName, Vector3 position)
     {
         string randomSndName = sndName[UnityEngine.Random.Range(0, sndName.Length)];
-        return Play(groundName, randomSndName, position);
+        return Play(groupName, randomSndName, position);
     }
 
     //判断指定的分组当中是否有指定的声音正在播放
-    public bool IsPlaying(string groundName, string sndName)
+    public bool IsPlaying(string groupName, string sndName)
     {
-        return GetGroup(groundName).IsPlayingSound(GetSoundProp(sndName));
+        return GetGroup(groupName).IsPlayingSound(GetSoundProp(sndName));
     }
     #endregion
 
