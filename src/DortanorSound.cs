@@ -95,11 +95,11 @@ public class DortanorSound : DortanorInstanceMono<DortanorSound>
     public void LoadProp(string propPathVal)
     {
         //read the XML file and load the audio items
-        CreatSoundProp(DortanorInstanceEasy<DortanorXMLLoader>.Instance.Load<DortanorSoundPropVO>(propPathVal));
+        CreateSoundProp(DortanorInstanceEasy<DortanorXMLLoader>.Instance.Load<DortanorSoundPropVO>(propPathVal));
     }
 
 	//propConfigList为从配置文件读取的HowinSoundPropVO对象列表
-    private void CreatSoundProp(DortanorSoundPropVO[] propConfigList)
+    private void CreateSoundProp(DortanorSoundPropVO[] propConfigList)
     {
         for (int i = 0; i < propConfigList.Length; i++)
         {
