@@ -397,11 +397,11 @@ public class DortanorSoundChannel
 			//播放完成，切换到正常播放状态播放状态
 			mode=SoundChannelMode.Playing;
 			//如果有回调那么直接播放回调
-			Action introFinishedCallback = this.fadeCompleteCallback;
+			Action fadeCompleteCallback = this.fadeCompleteCallback;
 			this.fadeCompleteCallback=null;
-			if(introFinishedCallback!=null)
+			if(fadeCompleteCallback!=null)
 			{
-				introFinishedCallback();
+				fadeCompleteCallback();
 			}
 		}
 	}
