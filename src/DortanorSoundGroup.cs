@@ -70,7 +70,7 @@ public class DortanorSoundGroup
 		// queued.
 		if(intro == null||paused)
 		{
-			return default(DortanorSoundChannel);
+			return null;
 		}
 		//查找出空闲的播放器
 		DortanorSoundChannel channel = GetFreeChannel (intro);
@@ -86,7 +86,7 @@ public class DortanorSoundGroup
 	{
 		if(sound == null||paused)
 		{
-			return default(DortanorSoundChannel);
+			return null;
 		}
 		DortanorSoundChannel channel = GetFreeChannel (sound);
 		if (channel != null)
@@ -100,7 +100,7 @@ public class DortanorSoundGroup
 	{
 		if(sound == null||paused)
 		{
-			return default(DortanorSoundChannel);
+			return null;
 		}
 		DortanorSoundChannel channel = GetFreeChannel (sound);
 		if (channel != null)
@@ -114,7 +114,7 @@ public class DortanorSoundGroup
 	{
 		if(sound == null||paused)
 		{
-			return default(DortanorSoundChannel);
+			return null;
 		}
 		DortanorSoundChannel channel = GetFreeChannel (sound);
 		if (channel != null)
