@@ -98,13 +98,7 @@ public class DortanorSoundChannel
 		}
 
 		this.intro=intro;
-		if(introFinishedCallback!=null)
-		{
-			this.introFinishedCallback=introFinishedCallback;
-		}else
-		{
-			this.introFinishedCallback=null;
-		}
+		this.introFinishedCallback=introFinishedCallback;
 		// Reset so UpdatePlaying checks the new intro instead of treating it as already finished.
 		introPlayed = false;
 
